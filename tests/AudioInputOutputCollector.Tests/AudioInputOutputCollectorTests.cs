@@ -9,7 +9,6 @@ using Torritix.TechHub.Common;
 using Torritix.TechHub.Common.Attributes;
 using Torritix.TechHub.Common.Utilities.BaseClasses;
 using Torritix.TechHub.Datatypes;
-using Torritix.TechHub.Plugins;
 using Torritix.TechHub.Sdk.Common.Identifiers;
 using Xunit;
 
