@@ -51,16 +51,16 @@ namespace Torritix.TechHub.Plugins
             }
             else
             {
-                List<CollectionDatatypeItem> s_List = audioInputOutputInfos.Where(audioInputOutputInfo1 => audioInputOutputInfo1.ItemId == itemId).Select(audioInputOutputInfo1 =>
+                List<CollectionDatatypeItem> audioInputOutputItems = audioInputOutputInfos.Where(audioInputOutputInfo => audioInputOutputInfo.ItemId == itemId).Select(audioInputOutputInfo =>
                 {
-                    return new CollectionDatatypeItem(audioInputOutputInfo1.Data, audioInputOutputInfo1.ItemId, audioInputOutputInfo1.CollectionTime);
+                    return new CollectionDatatypeItem(audioInputOutputInfo.Data, audioInputOutputInfo.ItemId, audioInputOutputInfo.CollectionTime);
                 }).ToList();
-                if (!s_List.Any())
+                if (!audioInputOutputItems.Any())
                 {
                     throw new ArgumentOutOfRangeException(nameof(itemId), $"This itemId {itemId} does not exist");
                 }
 
-                return s_List;
+                return audioInputOutputItems;
             }
         }
     }
