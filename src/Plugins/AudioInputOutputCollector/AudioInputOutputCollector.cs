@@ -11,7 +11,7 @@ using CollectionDatatypeItem = Torritix.TechHub.Common.CollectionDatatypeItem<To
 
 namespace Torritix.TechHub.Plugins
 {
-    [DtpPlugin("{4e243850-bca9-4ab0-9ea0-402294d3cdb9}", "Audio Input Output Collector", "Collect audio input and output devices' data")]
+    [DtpPlugin(Id, Name, Description)]
     public class AudioInputOutputCollector : BaseCollectorPlugin
     {
         private const string Id = "{4e243850-bca9-4ab0-9ea0-402294d3cdb9}";
