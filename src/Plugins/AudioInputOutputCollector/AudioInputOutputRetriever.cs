@@ -51,52 +51,52 @@ namespace Torritix.TechHub.Plugins
             return audioInputOutputInfos;
         }
 
-        private AudioInputOutputDataEx CreateAudioInputOutputDataEx(DeviceInformation audioInputOutputInfo)
+        private AudioInputOutputDataEx CreateAudioInputOutputDataEx(DeviceInformation deviceInfo)
         {
             try
             {
                 // query the driver info
-                string driverName = string.IsNullOrEmpty(audioInputOutputInfo.Service) ? null : WmiQueryHelper.QuerySystemDriverProperty(audioInputOutputInfo.Service);
+                string driverName = string.IsNullOrEmpty(deviceInfo.Service) ? null : WmiQueryHelper.QuerySystemDriverProperty(deviceInfo.Service);
 
                 // set the ItemId
                 string suffixStr;
-                int index = audioInputOutputInfo.DeviceId.IndexOf("{");
-                suffixStr = audioInputOutputInfo.DeviceId.Substring(index, audioInputOutputInfo.DeviceId.Length - index);
+                int index = deviceInfo.DeviceId.IndexOf("{");
+                suffixStr = deviceInfo.DeviceId.Substring(index, deviceInfo.DeviceId.Length - index);
 
-                AudioInputOutputDataEx e = new AudioInputOutputDataEx
+                AudioInputOutputDataEx audioInputOutput = new AudioInputOutputDataEx
                 {
                     ItemId = new($"Sound_{suffixStr}"),
                     CollectionTime = DateTimeOffset.UtcNow,
                     Data = new AudioInputOutputInfo
                     {
-                        Manufacturer = audioInputOutputInfo.Manufacturer,
-                        Model = audioInputOutputInfo.Description,
-                        Name = audioInputOutputInfo.Name,
-                        DeviceInstanceId = audioInputOutputInfo.DeviceId,
-                        ClassGuid = audioInputOutputInfo.ClassGuid,
-                        HardwareId = audioInputOutputInfo.HardwareIds[0],
+                        Manufacturer = deviceInfo.Manufacturer,
+                        Model = deviceInfo.Description,
+                        Name = deviceInfo.Name,
+                        DeviceInstanceId = deviceInfo.DeviceId,
+                        ClassGuid = deviceInfo.ClassGuid,
+                        HardwareId = deviceInfo.HardwareIds[0],
                         DriverName = driverName,
-                        DriverVersion = audioInputOutputInfo.DriverVersion,
-                        InfName = audioInputOutputInfo.InfFile,
-                        DriverProvider = audioInputOutputInfo.DriverProvider,
-                        DriverDate = Timestamp.FromDateTime(DateTime.SpecifyKind(audioInputOutputInfo.DriverDate, DateTimeKind.Utc)),
+                        DriverVersion = deviceInfo.DriverVersion,
+                        InfName = deviceInfo.InfFile,
+                        DriverProvider = deviceInfo.DriverProvider,
+                        DriverDate = Timestamp.FromDateTime(DateTime.SpecifyKind(deviceInfo.DriverDate, DateTimeKind.Utc)),
                     },
                 };
 
-                if (!string.IsNullOrEmpty(audioInputOutputInfo.DeviceId) && audioInputOutputInfo.DeviceId.Contains("0.0.1.00000000", StringComparison.OrdinalIgnoreCase))
+                if (!string.IsNullOrEmpty(deviceInfo.DeviceId) && deviceInfo.DeviceId.Contains("0.0.1.00000000", StringComparison.OrdinalIgnoreCase))
                 {
                     // capture
-                    e.Data.Description = "Microphone";
-                    e.Data.Capability.Add("Microphone");
+                    audioInputOutput.Data.Description = "Microphone";
+                    audioInputOutput.Data.Capability.Add("Microphone");
                 }
-                else if (!string.IsNullOrEmpty(audioInputOutputInfo.DeviceId) && audioInputOutputInfo.DeviceId.Contains("0.0.0.00000000", StringComparison.OrdinalIgnoreCase))
+                else if (!string.IsNullOrEmpty(deviceInfo.DeviceId) && deviceInfo.DeviceId.Contains("0.0.0.00000000", StringComparison.OrdinalIgnoreCase))
                 {
                     // render
-                    e.Data.Capability.Add("SoundCard");
-                    e.Data.Description = "Sound Card";
+                    audioInputOutput.Data.Capability.Add("SoundCard");
+                    audioInputOutput.Data.Description = "Sound Card";
                 }
 
-                return e;
+                return audioInputOutput;
             }
             catch (Exception e)
             {
