@@ -45,7 +45,7 @@ namespace Torritix.TechHub.Plugins
                     continue;
                 }
 
-                audioInputOutputInfos.Add(audioInputOutput!);
+                audioInputOutputInfos.Add(audioInputOutput);
             }
 
             return audioInputOutputInfos;
@@ -59,9 +59,8 @@ namespace Torritix.TechHub.Plugins
                 string driverName = string.IsNullOrEmpty(deviceInfo.Service) ? null : WmiQueryHelper.QuerySystemDriverProperty(deviceInfo.Service);
 
                 // set the ItemId
-                string suffixStr;
                 int index = deviceInfo.DeviceId.IndexOf("{");
-                suffixStr = deviceInfo.DeviceId.Substring(index, deviceInfo.DeviceId.Length - index);
+                string suffixStr = deviceInfo.DeviceId.Substring(index, deviceInfo.DeviceId.Length - index);
 
                 AudioInputOutputDataEx audioInputOutput = new AudioInputOutputDataEx
                 {
