@@ -24,7 +24,7 @@ namespace Torritix.TechHub.Plugins
         /// <summary>
         /// Gets the audio input and output device instance data.
         /// </summary>
-        /// <returns>List of AudioInputDataEx.</returns>
+        /// <returns>List of AudioInputOutputDataEx.</returns>
         public List<AudioInputOutputDataEx> GetAllAudioInputOutputData()
         {
             List<DeviceInformation> deviceInfos = new List<DeviceInformation>();

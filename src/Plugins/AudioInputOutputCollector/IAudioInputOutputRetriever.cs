@@ -12,7 +12,7 @@ namespace Torritix.TechHub.Plugins
         /// <summary>
         /// Gets the audio input and output device instance data.
         /// </summary>
-        /// <returns>AudioInputDataEx.</returns>
+        /// <returns>AudioInputOutputDataEx.</returns>
         public List<AudioInputOutputDataEx> GetAllAudioInputOutputData();
     }
 }
